@@ -1,0 +1,6 @@
+namespace Melrinix.X.Common.Core.Repositories;
+
+public interface IRRepository<TEntity>
+{
+    IQueryable<TEntity> GetQueryable();
+}

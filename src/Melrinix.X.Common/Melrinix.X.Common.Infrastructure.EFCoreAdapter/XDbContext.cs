@@ -1,0 +1,7 @@
+using Microsoft.EntityFrameworkCore;
+
+namespace Melrinix.X.Common.Infrastructure.EFCoreAdapter;
+
+public class XDbContext(DbContextOptions options) : DbContext(options)
+{
+}
