@@ -18,9 +18,9 @@ public static class RepositoryExtensions
         where TEntity : class, IEntity
     {
         IQueryable<TEntity> queryable = repository.GetQueryable();
-        if (query is GetQuery<TEntity> fQuery && repository is RRepository<TEntity> rRepository)
+        if (query is GetQuery<TEntity> getQuery && repository is RRepository<TEntity> rRepository)
         {
-            queryable = fQuery.GetFiltered(queryable, rRepository.XDbContext);
+            queryable = getQuery.GetFiltered(queryable, rRepository.XDbContext);
         }
         else
         {

@@ -16,9 +16,9 @@ public static class XDbContextExtensions
         where TEntity : class, IEntity
     {
         IQueryable<TEntity> queryable = dbContext.Set<TEntity>().AsQueryable();
-        if (query is GetQuery<TEntity> fQuery)
+        if (query is GetQuery<TEntity> getQuery)
         {
-            queryable = fQuery.GetFiltered(queryable, dbContext);
+            queryable = getQuery.GetFiltered(queryable, dbContext);
         }
         else
         {
